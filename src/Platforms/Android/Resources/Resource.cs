@@ -1,0 +1,5 @@
+namespace SlideZ;
+
+public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+{
+}
