@@ -31,8 +31,8 @@ public partial class PhotoPuzzlePage : ContentPage
     int sz=MauiProgram.sz;       // the size of the puzzle (number of pieces per row/col)
     public static int sz3;       // saves out sz so it can be set by the size selection page
     public static int sz2;       // used while actually processing the puzzle since player can change size in settings page in the middle of a game
-    int[] len = { 647, 2557, 5147, 8332 };    // how many words in each number of letters list
-    int[] len2 = { 1941, 10228, 25735, 49992 };    // total number of letters per list
+    int[] len = { 300, 500, 500, 500 };    // how many words in each number of letters list
+    int[] len2 = { 900, 2000, 2500, 3000 };    // total number of letters per list
     int gm;  // 1 - game started, 0 - game not started
 
     public static PhotoPuzzlePage ppp;
