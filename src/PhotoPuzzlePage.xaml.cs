@@ -356,7 +356,7 @@ public partial class PhotoPuzzlePage : ContentPage
             isBusy = false;
 
             // begin timing game duration
-            stw.Start();
+            stw.Restart();
         }
     }
 
@@ -394,8 +394,8 @@ public partial class PhotoPuzzlePage : ContentPage
                     continue;
 
                 }
-                tiles[row, col].Row = tiles[row, col].SRow;
-                tiles[row, col].Col = tiles[row, col].SCol;
+                tiles[row, col].Row = tiles[row, col].SRow = row;
+                tiles[row, col].Col = tiles[row, col].SCol = col;
 
                 tiles[row, col].let = word[row][col];
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Storage;
@@ -89,6 +90,7 @@ public class JobTests
 		Program.Input("Start Puzzle");
 		string words = string.Join("\n", Original()) + "\n";
 		Program.Wait(TimeSpan.FromSeconds(1));
+		Thread.Sleep(1000);
 		Undo(moves);
 
 		Assert.IsType<CropPhotoPage>(Program.Page);
@@ -97,6 +99,11 @@ public class JobTests
 		Program.Input("back");
 		Assert.Equal("Start Puzzle", Buttons[0].Text);
 		Assert.True(Buttons[2].IsEnabled);
+
+		// the next game on the page is timed from zero; the stopwatch runs on the real clock
+		Program.Input("Start Puzzle");
+		Program.Wait(TimeSpan.FromSeconds(1));
+		Assert.Equal("00:00:00", Text);
 	}
 
 	[Fact]
