@@ -103,8 +103,8 @@ public partial class PhotoPuzzlePage : ContentPage
 
 
         // load photo
-        string word7 = "SlideZ.Resources.Images.letters.png";
-        using (var reader = assembly.GetManifestResourceStream(word7))
+        string photo = "SlideZ.Resources.Images.letters.png";
+        using (var reader = assembly.GetManifestResourceStream(photo))
         {
             bitmap = SKBitmap.Decode(reader);
         }
@@ -209,33 +209,33 @@ public partial class PhotoPuzzlePage : ContentPage
     async Task ShiftIntoEmpty(int tappedRow, int tappedCol, uint length = 100)
     {
         int inc;
-        int endCol;
-        int col;
+        int endCell;
+        int cell;
 
         // logic for checking if the empty space and puzzle piece are in the same row or col and adjusting the pieces appropriately
         if (tappedRow == emptyRow && tappedCol != emptyCol)
         {
             inc = Math.Sign(tappedCol - emptyCol);
-            col = emptyCol + inc;
-            endCol = tappedCol + inc;
+            cell = emptyCol + inc;
+            endCell = tappedCol + inc;
 
-            while (col != endCol)
+            while (cell != endCell)
             {
-                await AnimateTile(emptyRow, col, emptyRow, emptyCol, length);
-                col += inc;
+                await AnimateTile(emptyRow, cell, emptyRow, emptyCol, length);
+                cell += inc;
             }
         }
         else if (tappedCol == emptyCol && tappedRow != emptyRow)
         {
             inc = Math.Sign(tappedRow - emptyRow);
-            col = emptyRow + inc;
-            endCol = tappedRow + inc;
+            cell = emptyRow + inc;
+            endCell = tappedRow + inc;
 
-            while (col != endCol)
+            while (cell != endCell)
             {
-                await AnimateTile(col, emptyCol, emptyRow, emptyCol, length);
+                await AnimateTile(cell, emptyCol, emptyRow, emptyCol, length);
 
-                col += inc;
+                cell += inc;
             }
         }
     }
@@ -270,7 +270,7 @@ public partial class PhotoPuzzlePage : ContentPage
     async void OnRandomizeButtonClicked(object sender, EventArgs args)
     {
         Random rand = new Random();
-        int pre;
+        int letterIndex;
         string cont;
         int i;
 
@@ -319,7 +319,7 @@ public partial class PhotoPuzzlePage : ContentPage
                 {
                     if (tiles[row, col] != null)
                     {
-                        pre = tiles[row, col].let - 65;
+                        letterIndex = tiles[row, col].let - 65;
                         // crop the appropriate graphic from photo to create piece image
 
                         // make new photo
@@ -329,7 +329,7 @@ public partial class PhotoPuzzlePage : ContentPage
                         SKRect cropRect = new SKRect(0, 0, width, height);
 
                         // define the rectangle to be copied from the original
-                        SKRect placementRect = new SKRect(pre * width, 0, pre * width + width, height);
+                        SKRect placementRect = new SKRect(letterIndex * width, 0, letterIndex * width + width, height);
 
                         // do the copying
                         using (SKCanvas canvas = new SKCanvas(croppedBitmap))
@@ -432,7 +432,7 @@ public partial class PhotoPuzzlePage : ContentPage
 
                     // assign letter from word array to puzzle piece
                     tile.let = word[row][col];
-                    int pre = tile.let - 65;
+                    int letterIndex = tile.let - 65;
                     // crop the appropriate graphic from photo to create piece image
 
                     // make new photo
@@ -442,7 +442,7 @@ public partial class PhotoPuzzlePage : ContentPage
                     SKRect cropRect = new SKRect(0, 0, width, height);
 
                     // define the rectangle to be copied from the original
-                    SKRect placementRect = new SKRect(pre * width, 0, pre * width + width, height);  // copy a slice of the picture
+                    SKRect placementRect = new SKRect(letterIndex * width, 0, letterIndex * width + width, height);  // copy a slice of the picture
 
                     // do the copying
                     using (SKCanvas canvas = new SKCanvas(croppedBitmap))
@@ -456,8 +456,8 @@ public partial class PhotoPuzzlePage : ContentPage
                     tile.SetImage(img);
 
                     // add handler for when player clicks/touches a puzzle piece
-                    var claws = new TapGestureRecognizer { Command = new Command(OnTileTapped), CommandParameter = tile };
-                    tile.GestureRecognizers.Add(claws);
+                    var tapGestureRecognizer = new TapGestureRecognizer { Command = new Command(OnTileTapped), CommandParameter = tile };
+                    tile.GestureRecognizers.Add(tapGestureRecognizer);
 
                     // save puzzle piece for later use
                     tiles[row, col] = tile;
@@ -474,9 +474,9 @@ public partial class PhotoPuzzlePage : ContentPage
     void Checkit(int g)
     {
         // load array with puzzle words
-        string[] say = new string[sz];           
+        string[] playerWords = new string[sz];           
         bool flg;
-        bool[] blg=new bool[sz];
+        bool[] found=new bool[sz];
         // gather the individual words from the individual pieces
         for (int row = 0; row < sz; row++)
         {
@@ -498,7 +498,7 @@ public partial class PhotoPuzzlePage : ContentPage
                 let[col] = tiles[row, col].let;
             }
             // load the gathered word into the array
-            say[row] = new string(let);
+            playerWords[row] = new string(let);
         }
 
         flg = true;
@@ -508,17 +508,17 @@ public partial class PhotoPuzzlePage : ContentPage
         // solving the puzzle
         for (int row = 0; row < sz; row++)
         {
-            blg[row]=FindWord(say[row]);
-            if (!blg[row])
+            found[row]=FindWord(playerWords[row]);
+            if (!found[row])
                 flg = false;
         }
 
         if (flg==true)
-            ShowWords(say,0,blg);   // player did it!
+            ShowWords(playerWords,0,found);   // player did it!
         else
         {
             if (g == 1)            // show words status is player checked them manually and didn't finish
-                ShowWords(say,g,blg);
+                ShowWords(playerWords,g,found);
         }
     }
 
@@ -526,22 +526,22 @@ public partial class PhotoPuzzlePage : ContentPage
     // puzzle against the current dictionary
     bool FindWord(string s)
     {
-        int fube;
+        int found;
         
         int sm = s.Length;
         int k = sm - 3;
 
-        fube = 0;
+        found = 0;
 
         for (int i = 0; i < len2[k]; i += sm)
         {
             if (wlist[k].Substring(i, sm) == s)
             {
-                fube = 1;
+                found = 1;
                 break;
             }
         }
-        return fube==1 ? true : false;   // if found, definitely!
+        return found==1 ? true : false;   // if found, definitely!
     }
 
     void OnCheckButtonClicked(object sender, EventArgs args)
@@ -565,7 +565,7 @@ public partial class PhotoPuzzlePage : ContentPage
     }
 
     // show the result of the puzzle attempt
-    async void ShowWords(string[] say,int entry,bool[] blg)
+    async void ShowWords(string[] playerWords,int entry,bool[] found)
     {
         string content="";
         int i;
@@ -601,7 +601,7 @@ public partial class PhotoPuzzlePage : ContentPage
             content += "Your solution:\n";
             for (i = 0; i < sz; i++)
             {
-                content+= say[i];
+                content+= playerWords[i];
                 content += "\n";
             }
 
@@ -630,8 +630,8 @@ public partial class PhotoPuzzlePage : ContentPage
             string tagn = " - No\n";
             for (i=0; i<sz; i++)
             {
-                content+=say[i];
-                if (blg[i])
+                content+=playerWords[i];
+                if (found[i])
                 {
                     content += tagy;
                 }
