@@ -410,8 +410,6 @@ public partial class PhotoPuzzlePage : ContentPage
         emptyRow = sz - 1;
         emptyCol = sz - 1;
 
-        int count = 0;
-
         // load the initial word array to use for the letter assignments
         // (no words return for 3 row/cols so they are loaded here as constants)
         for (int row = 0; row < sz; row++)
@@ -463,7 +461,6 @@ public partial class PhotoPuzzlePage : ContentPage
                     tiles[row, col] = tile;
                     // position puzzle piece on screen
                     absoluteLayout.Children.Add(tile);
-                    count++;
                 }
             }
         }
@@ -557,8 +554,7 @@ public partial class PhotoPuzzlePage : ContentPage
     // click of the set puzzle size button
     async void OnSettingsClicked(object sender,EventArgs args)
     {
-        int jacky=gm;
-        if (jacky == 1)
+        if (gm == 1)
             return;
 
         await Navigation.PushAsync(new RotatePhotoPage());
